@@ -58,6 +58,7 @@ public class RessourcesPickScript : MonoBehaviour
                 {
                     MasterScript master = GameObject.Find("GameMaster").GetComponent<MasterScript>();
                     master.waterStock += 1;
+                    timer = 20;
                     fillWithWater = false;
                     isWaiting = false;
                 }
