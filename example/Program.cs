@@ -157,7 +157,8 @@ public static class Example
         AudioSource audio = master.GetComponent<AudioSource>();
         string text = string.Format(CultureInfo.InvariantCulture, "t={0:0.00}s {1} | screws {2} | water {3}, icons {4}\n", Time.time, master.gamestates, master.screwsStock, master.waterStock, UnityEngine.Object.FindObjectsOfType<Transform>().Count(t => t.gameObject.name == "waterImg(Clone)"));
         text += "hero " + At(hero.transform.position) + " facing " + hero.transform.rotation.eulerAngles.z.ToString("0", CultureInfo.InvariantCulture) + (hero.GetComponent<Animator>().GetBool("Moving") ? " moving" : " still");
-        text += " | camera " + At(GameObject.Find("Main Camera").transform.position) + " z " + GameObject.Find("Main Camera").transform.position.z + "\n";
+        Vector3 camera = GameObject.Find("Main Camera").transform.position;
+        text += " | camera " + At(camera) + " z " + camera.z + "\n";
         text += "audio: " + (audio.isPlaying ? audio.playing.name + (audio.playing == audio.clip && audio.loop ? " (looped)" : "") : "silent") + "\n";
         GameObject panel = GameObject.Find("InfoCraft");
         if (panel != null)

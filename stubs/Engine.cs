@@ -267,9 +267,9 @@ namespace UnityEngine
         static HashSet<(CircleCollider2D, CircleCollider2D)> contacts = new HashSet<(CircleCollider2D, CircleCollider2D)>();
         static int frame;
 
-        internal static List<GameObject> Active()
+        internal static IEnumerable<GameObject> Active()
         {
-            return objects.Where(o => o.activeInHierarchy).ToList();
+            return objects.Where(o => o.activeInHierarchy);
         }
 
         static List<MonoBehaviour> Scripts()
@@ -374,13 +374,16 @@ namespace UnityEngine
             Vector2 pa = a.transform.position;
             Vector2 pb = b.transform.position;
             ContactPoint2D[] point = { new ContactPoint2D { point = new Vector2((pa.x + pb.x) / 2, (pa.y + pb.y) / 2) } };
-            foreach (MonoBehaviour m in a.gameObject.components.OfType<MonoBehaviour>().ToList())
+            Tell(a, message, trigger ? (object)b : new Collision2D { transform = b.transform, contacts = point });
+            Tell(b, message, trigger ? (object)a : new Collision2D { transform = a.transform, contacts = point });
+        }
+
+        /// <summary>Sends a contact message to the scripts on the collider's own object.</summary>
+        static void Tell(CircleCollider2D to, string message, object arg)
+        {
+            foreach (MonoBehaviour m in to.gameObject.components.OfType<MonoBehaviour>().ToList())
             {
-                m.Send(message, trigger ? (object)b : new Collision2D { transform = b.transform, contacts = point });
-            }
-            foreach (MonoBehaviour m in b.gameObject.components.OfType<MonoBehaviour>().ToList())
-            {
-                m.Send(message, trigger ? (object)a : new Collision2D { transform = a.transform, contacts = point });
+                m.Send(message, arg);
             }
         }
     }
