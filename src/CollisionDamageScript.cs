@@ -80,6 +80,7 @@ public class CollisionDamageScript : MonoBehaviour
             {
                 repairIcon = Instantiate(this.icone, collision.contacts[0].point, Quaternion.identity);
                 canRepaire = true;
+                timer = 3;
                 // Cost scales with remaining life: life 70 costs 7 screws, life 5 costs 0.
                 cout = life / 10;
             }

@@ -28,9 +28,12 @@ public class HeroMovingBehaviours : MonoBehaviour
             float v = Input.GetAxis("Vertical");
             tempVect = new Vector3(h, v, 0);
 
-            // With no input Atan2(0, 0) is 0, so the hero turns to face right when he stops.
-            float rotationZ = Mathf.Atan2(v, h) * Mathf.Rad2Deg;
-            transform.rotation = Quaternion.Euler(0f, 0f, rotationZ);
+            // With no input Atan2(0, 0) is 0, so he turns only while moving and keeps facing his way.
+            if (!tempVect.Equals(Vector3.zero))
+            {
+                float rotationZ = Mathf.Atan2(v, h) * Mathf.Rad2Deg;
+                transform.rotation = Quaternion.Euler(0f, 0f, rotationZ);
+            }
 
             // Normalizing keeps diagonal moves from being faster than straight ones.
             tempVect = tempVect.normalized * speed * Time.deltaTime;

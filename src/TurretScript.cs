@@ -37,8 +37,8 @@ public class TurretScript : MonoBehaviour
                     TargetList.RemoveAll(g => g == null);
                     return;
                 }
-                // A new target is picked only once the current one is destroyed, not when a closer
-                // worm arrives.
+                // A new target is picked only once the current one is destroyed or out of range, not
+                // when a closer worm arrives.
                 if (nearestTarget == null)
                 {
                     TargetList = TargetList.OrderBy(x => Vector2.Distance(this.transform.position, x.transform.position)).ToList();
@@ -89,6 +89,8 @@ public class TurretScript : MonoBehaviour
         
         if (collision.CompareTag("Ennemi"))
         {
+            // Destroyed worms are dropped first: their transform can no longer be read.
+            TargetList.RemoveAll(g => g == null);
             // Prevents a worm with several colliders from being listed twice.
             if (!TargetList.Any(t => t.transform.gameObject.Equals(collision.transform.gameObject)))
             {
@@ -102,9 +104,16 @@ public class TurretScript : MonoBehaviour
     {
         if (collision.CompareTag("Ennemi"))
         {
+            TargetList.RemoveAll(g => g == null);
             if (TargetList.Any(t => t.transform.gameObject.Equals(collision.transform.gameObject)))
             {
                 this.TargetList.RemoveAll(r => r.transform.gameObject.Equals(collision.transform.gameObject));
+                // The target left range alive: stop firing at it so that Update takes the nearest again.
+                if (nearestTarget == collision.transform.gameObject)
+                {
+                    nearestTarget = null;
+                    StopAllCoroutines();
+                }
 
             }
 

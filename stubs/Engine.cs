@@ -94,6 +94,7 @@ namespace UnityEngine
         public string tag = "Untagged";
         internal List<Component> components = new List<Component>();
         internal bool prefab;
+        internal Transform own;
         bool active = true;
 
         /// <summary>Host: a prefab stays out of the scene; it never runs and Find never sees it.</summary>
@@ -101,14 +102,18 @@ namespace UnityEngine
         {
             this.name = name;
             this.prefab = prefab;
-            transform = AddComponent<Transform>();
+            own = AddComponent<Transform>();
             if (!prefab)
             {
                 Engine.objects.Add(this);
             }
         }
 
-        public Transform transform { get; }
+        /// <summary>Like Unity, a destroyed object's transform can't be read.</summary>
+        public Transform transform
+        {
+            get { return destroyed ? throw new MissingReferenceException("The GameObject " + name + " has been destroyed.") : own; }
+        }
 
         public bool activeSelf
         {
@@ -150,6 +155,13 @@ namespace UnityEngine
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
             return Engine.Active().Where(o => o.tag == tag).ToArray();
+        }
+    }
+
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException(string message) : base(message)
+        {
         }
     }
 
@@ -332,8 +344,8 @@ namespace UnityEngine
                     c.destroyed = true;
                     (c as MonoBehaviour)?.StopAllCoroutines();
                 }
-                g.transform.children.ToList().ForEach(t => Remove(t.gameObject));
-                g.transform.SetParent(null, true);
+                g.own.children.ToList().ForEach(t => Remove(t.gameObject));
+                g.own.SetParent(null, true);
             }
         }
 

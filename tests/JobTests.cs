@@ -362,14 +362,29 @@ public class JobTests
     }
 
     [Fact]
-    public void TurretTakesTheNearestWormAndNoneUnderHalfLife()
+    public void TurretTakesTheNearestWormInRangeAndNoneUnderHalfLife()
     {
         GameObject[] worms = GameObject.FindGameObjectsWithTag("Ennemi");
         worms[1].transform.position = new Vector3(-2.5f, -2.5f, 0);
         Build("GunnerConstructBtn");
         Engine.Frame();
-        Assert.Equal(-135, Facing(All<TurretScript>().Single().gameObject), 1);
+        GameObject turret = All<TurretScript>().Single().gameObject;
+        Assert.Equal(-135, Facing(turret), 1);
         Assert.Same(worms[1], All<BulletScript>().Single().target);
+        // Its target leaves alive and the range empties: the next worm in range is taken.
+        worms[1].transform.position = new Vector3(-20, -20, 0);
+        worms[0].transform.position = new Vector3(20, -20, 0);
+        Engine.Frame();
+        worms[0].transform.position = new Vector3(3, 3, 0);
+        Engine.Frame();
+        Assert.Equal(45, Facing(turret), 1);
+        Assert.Contains(All<BulletScript>(), b => b.target == worms[0]);
+        // A worm killed in range doesn't keep the next one out.
+        worms[0].GetComponent<WormScript>().life = 0;
+        Engine.Frame();
+        worms[1].transform.position = new Vector3(-2.5f, -2.5f, 0);
+        Engine.Frame();
+        Assert.Equal(-135, Facing(turret), 1);
 
         Example.BuildScene();
         Engine.Frame();
