@@ -12,7 +12,7 @@ public class RessourcesPickScript : MonoBehaviour
 
     List<GameObject> WaterSpotsList = new List<GameObject>();
     GameObject nearestTarget;
-    GameObject master;
+    GameObject hero;
     GameObject target;
     Animator animator;
 
@@ -26,7 +26,7 @@ public class RessourcesPickScript : MonoBehaviour
         fillWithWater = false;
         isWaiting = false;
         timer = 20;
-        master = GameObject.Find("Hero");
+        hero = GameObject.Find("Hero");
         animator = this.GetComponent<Animator>();
         // Spots are collected once at Start; spots added later are never considered.
         foreach(GameObject g in GameObject.FindGameObjectsWithTag("WaterSpot"))
@@ -73,7 +73,7 @@ public class RessourcesPickScript : MonoBehaviour
             animator.SetBool("Moving", true);
             // First() throws if the scene holds no object tagged WaterSpot.
             nearestTarget = WaterSpotsList.OrderBy(x => Vector2.Distance(transform.position, x.transform.position)).First();
-            target = fillWithWater ? master : nearestTarget;
+            target = fillWithWater ? hero : nearestTarget;
             float step = .0075f;
             if (Vector2.Distance(target.transform.position, transform.position) > 1.5f && !isWaiting)
             {
