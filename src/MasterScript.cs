@@ -152,13 +152,12 @@ public class MasterScript : MonoBehaviour
         allWaterUi.ForEach(o =>
         {
             Destroy(o.transform.gameObject);
-            return;
         });
         allWaterUi.Clear();
         for (int i = 0; i < waterStock; i++)
         {
             // Icons run leftward 50 units apart from -60: the third water sits at x = -160.
-            GameObject o = Instantiate(waterImg, new Vector3(-60 - (50 * (i)), -60, 1), Quaternion.identity);
+            GameObject o = Instantiate(waterImg, new Vector3(-60 - 50 * i, -60, 1), Quaternion.identity);
             o.transform.SetParent(ui.transform, false);
             allWaterUi.Add(o);
         }
