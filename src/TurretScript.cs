@@ -58,7 +58,7 @@ public class TurretScript : MonoBehaviour
 
         }
 
-        // Firing stops only when no worm is left in range.
+        // With no worm left in range, firing stops.
         if (!TargetList.Any())
         {
             StopAllCoroutines();
